@@ -1,0 +1,223 @@
+using System;
+
+namespace daldalin
+{
+	/// <summary>
+	/// Base class for byte-level encryption and decryption
+	/// </summary>
+	public class Encryption
+	{
+		public const int DECRYPT = 0;  // For decrypt
+		public const int ENCRYPT = 1;  // For encrypt
+		public const int VERIFY = 2;   // For verify
+
+		protected const int MAX_PASSWORD_LENGTH = 255;	// Maximum allowed password length(Characters)
+		private const double BYTE_OFFSET = 0;    		// Offset for encrypting a character
+		private const double MAX_BYTE_VAL = 256;  		// Maximum value of the byte which we are using for encryption.
+
+		protected int miErrorCode;						/// Most recent error code
+
+		// Coefficients for the three-key algorithm
+		private long[] mlaME = new long[3];
+		private long[] mlaP = new long[3];
+		private long[] mlaB = new long[3];
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		/// ------------------------------------------------------------------------
+		public Encryption()
+		{
+			reset();
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Get error code
+		/// </summary>
+		/// <returns>Error code</returns>
+		/// ------------------------------------------------------------------------
+		public int getErrorCode()
+		{
+			return miErrorCode;
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Convert byte array to string
+		/// </summary>
+		/// <param name="xaValue">Byte array to be converted to string</param>
+		/// <returns>string</returns>
+		/// ------------------------------------------------------------------------
+		protected string convertByteArrayToStr(byte[] xaValue)
+		{
+			char[] xaByte = new char[xaValue.Length];
+
+			for (int iIndex = 0; iIndex < xaValue.Length; iIndex++)
+			{
+				xaByte[iIndex] = (char)xaValue[iIndex];
+			}
+
+			return new string(xaByte);
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Convert string to byte array
+		/// </summary>
+		/// <param name="stValue">String to be cinverted to byte array</param>
+		/// <returns>Byte array</returns>
+		/// ------------------------------------------------------------------------
+		protected byte[] convertStrToByteArray(string stValue)
+		{
+			char[] staByte = stValue.ToCharArray();
+			byte[] xaByte = new byte[staByte.Length];
+
+			if (stValue != null && stValue.Length > 0)
+			{
+				staByte = stValue.ToCharArray();
+				xaByte = new byte[staByte.Length];
+
+				for (int iIndex = 0; iIndex < staByte.Length; iIndex++)
+				{
+					xaByte[iIndex] = (byte)staByte[iIndex];
+				}
+			}
+
+			return xaByte;
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Decrypt a single byte using the three-key algorithm
+		/// </summary>
+		/// <param name="xByte">Byte to be decrypted</param>
+		/// <returns>Decrypted byte</returns>
+		/// ------------------------------------------------------------------------
+		protected byte decrypt(byte xByte)
+		{
+			byte xByteOut = 0x00;
+
+			xByteOut = processByte(xByte, false);
+
+			return xByteOut;
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Encrypt a single byte using the three-key algorithm
+		/// </summary>
+		/// <param name="xByte">Byte to be encrypted</param>
+		/// <returns>Encrypted byte</returns>
+		/// ------------------------------------------------------------------------
+		protected byte encrypt(byte xByte)
+		{
+			byte xByteOut = 0x00;
+
+			xByteOut = processByte(xByte, true);
+
+			return xByteOut;
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Reset encryption coefficients
+		/// </summary>
+		/// ------------------------------------------------------------------------
+		protected void reset()
+		{
+			mlaME[0] = 31607;
+			mlaME[1] = 31583;
+			mlaME[2] = 31547;
+
+			mlaP[0] = 1279;
+			mlaP[1] = 35;
+			mlaP[2] = 6582;
+
+			mlaB[0] = 1078;
+			mlaB[1] = 20796;
+			mlaB[2] = 19627;
+			
+			miErrorCode = 0;
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Process a byte using the three-key algorithm
+		/// </summary>
+		/// <param name="xByte">Byte to be processed (encrypted/decrypted)</param>
+		///<param name="bFunction">Input to the algorithm - true for encryption, false for decryption</param>
+		/// <returns>Processed byte</returns>
+		/// ------------------------------------------------------------------------
+		private byte processByte(byte xByte, bool bFunction)
+		{
+			byte bByteOut = 0x00;
+
+			int m_iSign = 0;	
+			long xByteIn = 0;
+			long xByteOut = 0;
+			long k5 = 0;
+			long k6 = 0;
+			double xMaxByte = MAX_BYTE_VAL;
+
+			if (bFunction)
+			{
+				m_iSign = 1;
+			}
+			else
+			{
+				m_iSign = -1;
+			}
+
+			/* Generate the key for Charcter Calculation */
+			for (int i = 0; i < mlaP.Length; i++)
+			{
+				mlaP[i] = mlaP[i] * mlaB[i];
+				mlaP[i] = mlaP[i] - (mlaME[i]) * Convert.ToInt32(mlaP[i] / mlaME[i]);
+
+				k5 = k5 + mlaP[i];
+			}
+
+			xByteIn = (sbyte)xByte;
+			xByteIn = xByteIn & 0xff;
+
+			if (xByteIn >= 0)
+			{
+				k6 = k5 - ((long)xMaxByte * VBDoubleToInt(k5 / xMaxByte));
+				xByteIn = xByteIn + (m_iSign * k6);
+				xByteIn = xByteIn - ((long)xMaxByte * VBDoubleToInt(xByteIn / xMaxByte));
+			}
+
+			xByteIn = xByteIn & 0xff;
+			xByteOut = xByteIn;
+			bByteOut = (byte)xByteOut;
+
+			return bByteOut;
+		}
+
+		/// ------------------------------------------------------------------------
+		/// <summary>
+		/// Convert a double value to integer type
+		/// </summary>
+		/// <param name="fVal">Value to be converted</param>
+		/// <returns>fVal converted to an integer</returns>
+		/// ------------------------------------------------------------------------
+		protected int VBDoubleToInt(double fVal)
+		{
+			int iValue;
+
+			if (fVal >= 0)
+			{
+				iValue = (int)fVal;
+			}
+			else
+			{
+				iValue = (int)fVal - 1;
+			}
+
+			return iValue;
+		}
+
+	} // end of class
+}

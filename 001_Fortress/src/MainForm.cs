@@ -56,12 +56,12 @@ namespace Fortress
 				
 				InitializeComponent();
 				
-				// Only four view items are registered, although MAX_VIEW_BUTTONS is 5.
-				// SML_ICON_VIEW_INDEX is never given an item here.
+				// One view item for each of the MAX_VIEW_BUTTONS indexes.
 				viewButtonGroup.addAt(this.tileToolStripMenuItem, TILE_VIEW_INDEX);
 				viewButtonGroup.addAt(this.detailsToolStripMenuItem, DETAILS_VIEW_INDEX);
 				viewButtonGroup.addAt(this.listToolStripMenuItem, LIST_VIEW_INDEX);
 				viewButtonGroup.addAt(this.largeIconsToolStripMenuItem, LGE_ICON_VIEW_INDEX);
+				viewButtonGroup.addAt(this.smallIconsToolStripMenuItem, SML_ICON_VIEW_INDEX);
 
 				this.listView1.View = View.List;
 				this.listToolStripMenuItem.Checked = true;
@@ -167,7 +167,7 @@ namespace Fortress
 
 		private void PurchaseToolStripMenuItemClick(object sender, EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://store.example/oscommerce/product_info.php?products_id=1");
+			ShellHelper.Open("http://store.example/oscommerce/product_info.php?products_id=1");
 		}
 		
 
@@ -446,7 +446,8 @@ namespace Fortress
             this.tileToolStripMenuItem,
             this.detailsToolStripMenuItem,
             this.listToolStripMenuItem,
-            this.largeIconsToolStripMenuItem});
+            this.largeIconsToolStripMenuItem,
+            this.smallIconsToolStripMenuItem});
             this.ViewSplitButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.ViewSplitButton.Name = "ViewSplitButton";
             this.ViewSplitButton.Size = new System.Drawing.Size(48, 22);
@@ -1264,7 +1265,6 @@ namespace Fortress
 
 		public void openSelectedFile()
 		{
-			Process xProcess = new Process();
 			string[] astSelFiles = getSelFiles();
 
 			// In the free edition, ".enc" files are not opened; the demo form is shown instead.
@@ -1291,8 +1291,7 @@ namespace Fortress
 				}
 				else if (astSelFiles[i].Length > 0)
 				{
-					xProcess.StartInfo.FileName = astSelFiles[i];
-					xProcess.Start();
+					ShellHelper.Open(astSelFiles[i]);
 				}
 			}
 		}
@@ -1405,8 +1404,8 @@ namespace Fortress
 		}
 		
 		/// <summary>
-		/// The view group advances first, and the view follows its new index. Index 4 has no item
-		/// registered, so it is reached only if the group reports it.
+		/// The view group advances first, and the view follows its new index, wrapping from Small
+		/// Icons back to Tile.
 		/// </summary>
 		private void checkNextItem(object sender, System.EventArgs e)
 		{

@@ -240,7 +240,7 @@ namespace daldalin
 					 * in Temp folder */
 					if (mbEncryptToTempFolder)
 					{
-						mstTempFileName = Path.ChangeExtension(mstTempFileName, mstExtension);
+						mstTempFileName = Path.ChangeExtension(mstTempFileName, mstExtension.Trim());
 					}
 
 					bStatus = true;
@@ -344,7 +344,10 @@ namespace daldalin
 
 			if (openFileStreams(stOrigFile, stEncFile, VERIFY))
 			{
-				if (mxFIn.Length == mxFOut.Length)
+				/* Compare the original with the data after the extension and password fields */
+				mxFOut.Seek(MAX_EXTENSION_WIDTH + MAX_PASSWORD_LENGTH, SeekOrigin.Begin);
+
+				if (mxFIn.Length == mxFOut.Length - mxFOut.Position)
 				{
 					if (processInputFile(VERIFY, xProgressBar))
 					{

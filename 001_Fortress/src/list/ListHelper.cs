@@ -133,7 +133,7 @@ namespace Fortress.list {
 						int index = xListIconMrg.AddFileIcon(fileName);
 						fileItem = new ListViewItem();
 						fileItem.ImageIndex = index;
-						fileItem.Text = fileName.Substring(fileName.LastIndexOf("\\") + 1);
+						fileItem.Text = fileName.Substring(fileName.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 						fileItem.Tag = fileName;
 
 						if (File.Exists(fileName)) {

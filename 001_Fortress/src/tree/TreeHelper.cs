@@ -52,8 +52,8 @@ namespace Fortress.tree
 			string	stOsName		=	Environment.OSVersion.Platform.ToString();
 
 			// Drops the last path segment, so the home node points at the folder holding
-			// Documents; a path with no backslash makes LastIndexOf return -1 and Remove throws.
-			stHomePath	=	stHomePath.Remove(stHomePath.LastIndexOf('\\'));
+			// Documents.
+			stHomePath	=	stHomePath.Remove(stHomePath.LastIndexOf(Path.DirectorySeparatorChar));
 
 			// Tree Nodes
 			DesktopFolderTreeNode	xDskNode			=	new DesktopFolderTreeNode(
@@ -166,9 +166,9 @@ namespace Fortress.tree
 		{
 			if ( xParentNode != null && stFolder != null && Directory.Exists(stFolder) == true )
 			{
-				// The node title is the text after the last backslash, e.g. "C:\\Users\\Bob" gives
+				// The node title is the text after the last separator, e.g. "C:\\Users\\Bob" gives
 				// "Bob".
-				FolderTreeNode	xNode	=	new FolderTreeNode( stFolder.Substring(stFolder.LastIndexOf("\\")+1), stFolder );
+				FolderTreeNode	xNode	=	new FolderTreeNode( stFolder.Substring(stFolder.LastIndexOf(Path.DirectorySeparatorChar)+1), stFolder );
 
 				xParentNode.Nodes.Add( xNode );
 
@@ -195,8 +195,8 @@ namespace Fortress.tree
 				string		stTitle		=	"";
 				int			nIndex;
 
-				nIndex		=	stDriveName.IndexOf("\\");
-				// Cuts the name at the first backslash, e.g. "C:\\" becomes "C:".
+				nIndex		=	stDriveName.IndexOf(Path.DirectorySeparatorChar);
+				// Cuts the name at the first separator, e.g. "C:\\" becomes "C:".
 				stDriveName	=	stDriveName.Remove( nIndex, stDriveName.Length - nIndex );
 
 				if ( xDrive.IsReady == true )
@@ -242,6 +242,12 @@ namespace Fortress.tree
 					catch ( UnauthorizedAccessException )
 					{
                 	}
+					catch ( PlatformNotSupportedException )
+					{
+						// Mono cannot read access rules: the folder is kept, and an unreadable
+						// one is still skipped where it is listed.
+						xArrayList.Add( stFolder );
+					}
 
 				}	//	foreach
 

@@ -55,43 +55,77 @@ namespace Fortress.Tests
 
         /// <summary>
         /// Answers the dialogs that come up, in order: each step gets the modal form shown and
-        /// returns true once it has dealt with it.
+        /// returns false when that form is not its own. A step may open a dialog of its own: the
+        /// next steps wait on a timer of their own, as a busy timer does not tick again.
         /// </summary>
         public static void Answer(params Func<Form, bool>[] steps)
         {
-            Queue<Func<Form, bool>> queue = new Queue<Func<Form, bool>>(steps);
-            DateTime end = DateTime.Now.AddSeconds(20);
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             foreach (System.Windows.Forms.Timer earlier in answering)
             {
                 earlier.Dispose();
             }
             answering.Clear();
+            Answer(steps.ToList(), DateTime.Now.AddSeconds(20));
+        }
+
+        private static System.Windows.Forms.Timer Answer(List<Func<Form, bool>> steps, DateTime end)
+        {
+            if (steps.Count == 0)
+            {
+                return null;
+            }
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             answering.Add(timer);
             timer.Interval = 100;
             timer.Tick += delegate
             {
                 Form shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-                if (queue.Count == 0)
-                {
-                    timer.Dispose();
-                }
-                else if (shown != null && DateTime.Now > end)
+                if (shown != null && DateTime.Now > end)
                 {
                     // A dialog that no step answers fails the test rather than holding it up.
                     shown.Close();
                 }
-                else if (shown != null && queue.Peek()(shown))
+                else if (shown != null)
                 {
-                    queue.Dequeue();
+                    timer.Stop();
+                    System.Windows.Forms.Timer rest = Answer(steps.Skip(1).ToList(), end);
+                    if (steps[0](shown))
+                    {
+                        timer.Dispose();
+                    }
+                    else
+                    {
+                        if (rest != null)
+                        {
+                            rest.Dispose();
+                        }
+                        timer.Start();
+                    }
                 }
             };
             timer.Start();
+            return timer;
         }
 
         private static readonly List<System.Windows.Forms.Timer> answering = new List<System.Windows.Forms.Timer>();
 
-        /// <summary>A step that clicks the button with that text on a form of type T.</summary>
+        /// <summary>A step that acts on a form of type T.</summary>
+        public static Func<Form, bool> On<T>(Action<T> act) where T : Form
+        {
+            return form =>
+            {
+                if (form is T)
+                {
+                    act((T)form);
+                }
+                return form is T;
+            };
+        }
+
+        /// <summary>
+        /// A step that fills a form of type T, then clicks the button with that text or name, once
+        /// the button can be clicked (Mono enables a form again a moment after its dialog closes).
+        /// </summary>
         public static Func<Form, bool> Click<T>(string button, Action<T> fill = null) where T : Form
         {
             return form =>
@@ -104,8 +138,13 @@ namespace Fortress.Tests
                 {
                     fill((T)form);
                 }
-                Find<Button>(form, b => b.Text == button).PerformClick();
-                return true;
+                Button target = Find<Button>(form, b => b.Text == button || b.Name == button);
+                bool ready = target.CanSelect;
+                if (ready)
+                {
+                    target.PerformClick();
+                }
+                return ready;
             };
         }
 

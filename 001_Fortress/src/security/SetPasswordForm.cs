@@ -84,8 +84,9 @@ namespace Fortress.security
 					mstPassword = EnterPasswordTextBox.Text;
 					mbNewPassSet = true;
 					// The OK button has no DialogResult, so a failed check keeps the dialog open;
-					// this Hide is what closes it on success.
-					this.Hide();
+					// setting it here is what closes it on success (under Mono a Hide alone
+					// leaves the owner disabled).
+					this.DialogResult = DialogResult.OK;
 					return;
 				}
 			

@@ -156,7 +156,7 @@ namespace Fortress.Tests
             Ui.Menu(main, "Help", "About").PerformClick();
             Form about = Application.OpenForms.Cast<Form>().Single(f => f is AboutForm);
             Assert.Contains("Free version", Ui.Find<Label>(about).Text);
-            Assert.Contains(Application.ProductVersion, Ui.Find<Label>(about).Text);
+            Assert.Contains("Version " + typeof(MainForm).Assembly.GetName().Version, Ui.Find<Label>(about).Text);
 
             Ui.Menu(main, "Help", "Purchase").PerformClick();
             Assert.EndsWith("**FREE VERSION**", main.Text);

@@ -66,8 +66,9 @@ namespace Fortress.splashscreen
 
         private void CloseTimerTick(object sender, EventArgs e)
         {
+            // Dispose, not Close: Mono ignores Close on a form that a modal dialog has disabled.
             mxCloseTimer.Stop();
-            Close();
+            Dispose();
         }
     }
 }

@@ -14,13 +14,12 @@ namespace Fortress.tools
             Label xTextLabel = new Label();
             Button xOkButton = new Button();
 
-            xTextLabel.AutoSize = true;
-            xTextLabel.MaximumSize = new Size(360, 0);
             xTextLabel.Location = new Point(12, 12);
+            xTextLabel.Size = TextRenderer.MeasureText(stText, xTextLabel.Font, new Size(360, 0), TextFormatFlags.WordBreak) + new Size(0, 4);
             xTextLabel.Text = stText;
 
             xOkButton.Text = "OK";
-            xOkButton.Location = new Point(150, xTextLabel.PreferredSize.Height + 24);
+            xOkButton.Location = new Point(150, xTextLabel.Bottom + 12);
             xOkButton.Click += new EventHandler(OkButtonClick);
 
             ClientSize = new Size(384, xOkButton.Bottom + 12);

@@ -108,6 +108,10 @@ namespace Fortress.Tests
             Assert.Equal(new[] { "b.txt" }, Ui.Names(main));
             call("", "c.txt", "", Ui.Write(Ui.Desktop("d", "c.txt"), "c"));
             Assert.Equal(new[] { "b.txt", "c.txt" }, Ui.Names(main));
+            call("", "c", "", Ui.Write(Ui.Desktop("d", "c"), "c"));
+            Assert.Equal(new[] { "b.txt", "c.txt", "c" }, Ui.Names(main));
+            call("c", "", Ui.Desktop("d", "c"), "");
+            Assert.Equal(new[] { "b.txt", "c.txt" }, Ui.Names(main));
             call("b.txt", "", b, "");
             Assert.Equal(new[] { "c.txt" }, Ui.Names(main));
             Ui.Close(main);

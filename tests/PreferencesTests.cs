@@ -68,6 +68,18 @@ namespace Fortress.Tests
             Assert.Equal("newpass", restarted.getPassword());
             Assert.Equal("newlocal", restarted.getKeyLocal());
             Assert.False(restarted.getDelInputFile());
+
+            // A colour is kept at once, but a key set before it still waits for OK.
+            Ui.Answer(
+                Ui.Click<AppPreferencesForm>("SetLclEncKeyBtn", form => Ui.Find<TabControl>(form).SelectedIndex = 2),
+                Ui.Click<SetPasswordForm>("OK", form => { Ui.Boxes(form)[1].Text = "changed"; Ui.Boxes(form)[0].Text = "changed"; }),
+                Ui.On<AppPreferencesForm>(form => Ui.Raise(Ui.Find<Label>(form, l => l.Name == "LocalColourLbl"), "OnClick", EventArgs.Empty)),
+                Ui.Click<Form>("OK"),
+                Ui.Click<AppPreferencesForm>("Cancel"));
+            Ui.Menu(main, "Tools", "Preferences").PerformClick();
+            restarted = new AppPreferencesModel();
+            Assert.Equal("newlocal", restarted.getKeyLocal());
+            Assert.NotEqual(Color.Aqua, restarted.getBackgroundLocal());
             Ui.Close(main);
         }
 
@@ -152,6 +164,13 @@ namespace Fortress.Tests
             group.ButtonSelected(new ToolStripMenuItem("outside"), null);
             Assert.Equal(2, group.SelectedIndex());
             Assert.DoesNotContain(items, i => i.Checked);
+
+            group.ButtonSelected(items[2], null);
+            group.remove(items[0]);
+            group.remove(items[1]);
+            group.checkPreviousItem(null, null);
+            Assert.Equal(0, group.SelectedIndex());
+            Assert.True(items[2].Checked);
         }
     }
 }

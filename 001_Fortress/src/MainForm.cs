@@ -1220,10 +1220,9 @@ namespace Fortress
 			{
 				if (stOldFile.Length > 0 && stOldPath.Length > 0 && stNewFile.Length > 0 && stNewPath.Length > 0)
 				{
-					// FindItemWithText can match an item whose text only begins with the name. The
-					// Tag path comparison makes sure the item really is the renamed or deleted
-					// file.
-					ListViewItem xListItem = listView1.FindItemWithText(stOldFile);
+					// The name must match a whole item text, and the Tag path comparison makes
+					// sure the item really is the renamed or deleted file.
+					ListViewItem xListItem = (listView1.Items.Count > 0) ? listView1.FindItemWithText(stOldFile, false, 0, false) : null;
 
 					if (xListItem != null && stOldPath.CompareTo((string)xListItem.Tag) == 0)
 					{
@@ -1236,9 +1235,9 @@ namespace Fortress
 				}
 				else if (stOldFile.Length == 0 && stOldPath.Length == 0 && stNewFile.Length > 0 && stNewPath.Length > 0)
 				{
-					// The file is added only if no item already starts with the new name, so a
-					// file that was already listed is not duplicated.
-					if (listView1.FindItemWithText(stNewFile) == null)
+					// The file is added only if no item already has the new name, so a file that
+					// was already listed is not duplicated.
+					if (listView1.Items.Count == 0 || listView1.FindItemWithText(stNewFile, false, 0, false) == null)
 					{
 						string[] astFiles = new string[1];
 						astFiles[0] = stNewPath;
@@ -1250,7 +1249,7 @@ namespace Fortress
 				}
 				else if (stOldFile.Length > 0 && stOldPath.Length > 0 && stNewFile.Length == 0 && stNewPath.Length == 0)
 				{
-					ListViewItem xListItem = listView1.FindItemWithText(stOldFile);
+					ListViewItem xListItem = (listView1.Items.Count > 0) ? listView1.FindItemWithText(stOldFile, false, 0, false) : null;
 
 					if (xListItem != null && stOldPath.CompareTo((string)xListItem.Tag) == 0)
 					{

@@ -63,7 +63,7 @@ namespace daldalin
 			string stErrMsg = "";
 
 			/* Check if code is valid */
-			if ((iErrorCode > 0) && (iErrorCode <= ERROR_MAX_ERROR_CODE))
+			if ((iErrorCode >= 0) && (iErrorCode <= ERROR_MAX_ERROR_CODE))
 			{
 				/* Get error message */
 				stErrMsg = mstaErrorMsg[iErrorCode];

@@ -78,6 +78,10 @@ namespace daldalin
 				closeFileStreams();
 				processOutputForDecrypt(bStatus);
 			}
+			else
+			{
+				closeFileStreams();
+			}
 		}
 
 		/// ------------------------------------------------------------------------
@@ -106,6 +110,10 @@ namespace daldalin
 
 				closeFileStreams();
 				processOutputForEncrypt(bStatus);
+			}
+			else
+			{
+				closeFileStreams();
 			}
 		}
 
@@ -139,7 +147,7 @@ namespace daldalin
 		{
 			if (!bDecryptStatus)
 			{
-				File.Delete(mstOutFile);
+				File.Delete(mstTempFileName);
 			}
 			else
 			{
@@ -264,7 +272,7 @@ namespace daldalin
 			reset();
 
 			mstTempFileName = Path.GetTempFileName();
-			mstExtension = mstFileName.Substring(mstFileName.LastIndexOf('.') + 1);
+			mstExtension = Path.GetExtension(mstFileName).TrimStart('.');
 			mstOutFile = getOutFileName(mstFileName, ENCRYPT);
 			/* Change temporary file extension appropriately if storing temporary data
 			 * in Temp folder */
@@ -443,7 +451,7 @@ namespace daldalin
 					stDecPass = stDecPass.TrimEnd(staParse);
 
 					/* Check with password provided */
-					if (stDecPass.CompareTo(stPwd) == 0)
+					if (stDecPass.CompareTo(stPwd?.TrimEnd(staParse)) == 0)
 					{
 						bStatus = true;
 					}
@@ -564,7 +572,7 @@ namespace daldalin
 						break;
 				}
 
-				stOutFile = Path.ChangeExtension(stInFile, stNewExt);
+				stOutFile = Path.ChangeExtension(stInFile, stNewExt).TrimEnd('.');
 			}
 
 			/* Is the file already there? */
@@ -724,7 +732,7 @@ namespace daldalin
 				ProgressStartCallback callback = new ProgressStartCallback(this.ProgressStart);
 				xProgressBar.ProgressBar.Invoke(callback, 0, 100, xProgressBar);
 				bProgress = true;
-				lInSize = (int)mxFIn.Length / 100;
+				lInSize = mxFIn.Length / 100;
 
 				if (lInSize == 0)
 				{

@@ -5,8 +5,9 @@ using System.Windows.Forms;
 namespace Fortress.Preferences
 {
 	/// <summary>
-	/// Preferences dialog that edits an AppPreferencesModel. Values go to the model only through
-	/// saveChanges, and nothing is written while no model has been set.
+	/// Preferences dialog that edits an AppPreferencesModel. Values go to the model through
+	/// saveChanges, colours also as they are chosen, and nothing is written while no model has
+	/// been set.
 	/// </summary>
 	public class AppPreferencesForm : Form
 	{
@@ -492,7 +493,8 @@ namespace Fortress.Preferences
 		
 		/// <summary>
 		/// Shared by all three colour labels. A cancelled colour dialog changes nothing, and an
-		/// accepted colour is saved immediately, so Cancel does not undo it.
+		/// accepted colour is saved immediately, so Cancel does not undo it. The other fields
+		/// wait for OK.
 		/// </summary>
 		private void Label2Click(object sender, EventArgs e)
 		{
@@ -502,7 +504,12 @@ namespace Fortress.Preferences
 				// only the colour labels are wired to this handler
 				Label lblBack = (Label)sender;
 				lblBack.BackColor = colorDialog1.Color;
-				saveChanges();
+				if ( mxPrefsModel != null )
+				{
+					mxPrefsModel.setBackgroundLocal( LocalColourLbl.BackColor);
+					mxPrefsModel.setBackgroundRemote( RemoteColourLbl.BackColor);
+					mxPrefsModel.setBackgroundOther( OtherColourLbl.BackColor);
+				}
 			}
 		}
 		private void ChangePasswordBtnClick(object sender, EventArgs e)
@@ -536,6 +543,7 @@ namespace Fortress.Preferences
 			{
 				stRet = setPwdFrm.getPassword();
 			}
+			setPwdFrm.Dispose();
 			return stRet;
 		}
 	}

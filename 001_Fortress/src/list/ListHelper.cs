@@ -142,7 +142,7 @@ namespace Fortress.list {
 
 							int ix = fileName.LastIndexOf(".");
 
-							if (ix >= 0 && ix < fileName.Length) {
+							if (ix > fileName.LastIndexOf(Path.DirectorySeparatorChar) && ix < fileName.Length) {
                                 // The extension passed here includes the leading dot.
                                 stFileType = xExtListMgr.GetFileType(fileName.Substring(ix));
 							}
@@ -319,9 +319,10 @@ namespace Fortress.list {
 			int iRet = 2;
 
 			String stLocalPassword = xPrefsModel.getKeyLocal();	
+			FileEncryption fe = null;
 			
 			try {
-				FileEncryption fe = new FileEncryption(stFileName, stLocalPassword, false, false, null);
+				fe = new FileEncryption(stFileName, stLocalPassword, false, false, null);
 
 				fe.initialiseProcess(0);
 
@@ -348,6 +349,7 @@ namespace Fortress.list {
 				fe = null;
 
 			} catch (Exception) {
+				fe.closeFileStreams();
 				iRet = 2;
 			}
 

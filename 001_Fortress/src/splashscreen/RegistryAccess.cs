@@ -25,9 +25,11 @@ namespace Fortress.splashscreen
         {
             RegistryKey softwareKey = Registry.CurrentUser.OpenSubKey(SOFTWARE_KEY, false);
             RegistryKey companyKey = softwareKey.OpenSubKey(COMPANY_NAME, false);
+            softwareKey.Close();
             if (companyKey != null)
             {
                 RegistryKey appKey = companyKey.OpenSubKey(APPLICATION_NAME, true);
+                companyKey.Close();
                 if (appKey != null)
                 {
                     string[] names = appKey.GetValueNames();
@@ -38,9 +40,11 @@ namespace Fortress.splashscreen
                         if (registryKey == key)
                         {
                             string value = (string)appKey.GetValue(registryKey);
+                            appKey.Close();
                             return value;
                         }
                     }
+                    appKey.Close();
                 }
             }
             // Reached when the company key, the application key or a value with that exact name is
@@ -59,14 +63,17 @@ namespace Fortress.splashscreen
             // CreateSubKey opens an existing key or creates a missing one, so the first save
             // builds the whole path.
             RegistryKey companyKey = softwareKey.CreateSubKey(COMPANY_NAME);
+            softwareKey.Close();
             if (companyKey != null)
             {
                 RegistryKey appKey = companyKey.CreateSubKey(APPLICATION_NAME);
+                companyKey.Close();
                 if (appKey != null)
                 {
                     // Saved as a string value, and any existing value with the same name is
                     // overwritten.
                     appKey.SetValue(key, (object)stringValue);
+                    appKey.Close();
                 }
             }
         }

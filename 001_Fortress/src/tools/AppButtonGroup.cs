@@ -105,7 +105,10 @@ namespace Fortress.tools
             if (xItem != null)
             {
                 // Unhooking the handler stops a removed item from changing the group's checks.
+                // The selected item is found again, as items after the removed one move up.
+                object xSelected = (miIndex >= 0) ? mxItemList[miIndex] : null;
                 mxItemList.Remove(xItem);
+                miIndex = mxItemList.IndexOf(xSelected);
                 xItem.Click -= this.ButtonSelected;
             }
             return;

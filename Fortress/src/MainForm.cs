@@ -918,7 +918,7 @@ namespace Fortress
 			
 			if (fileEnc != null)
 			{
-				fileEnc.initialiseProcess(0);
+				fileEnc.initialiseProcess(Encryption.DECRYPT);
 				
 				if (stKey != null && stKey.Length > 0)
 				{
@@ -934,7 +934,7 @@ namespace Fortress
 					{
 						fileEnc.setPassword(stKey);
 						fileEnc.closeFileStreams();
-						fileEnc.initialiseProcess(0);
+						fileEnc.initialiseProcess(Encryption.DECRYPT);
 						bPwdConfirmed = fileEnc.isPasswordValid();
 					}
 					
@@ -962,7 +962,7 @@ namespace Fortress
 							{
 								fileEnc.setPassword(stKey);
 								fileEnc.closeFileStreams();
-								fileEnc.initialiseProcess(0);
+								fileEnc.initialiseProcess(Encryption.DECRYPT);
 								bPwdConfirmed = fileEnc.isPasswordValid();
 							}
 						}

@@ -139,7 +139,7 @@ namespace daldalin
 			mlaB[1] = 20796;
 			mlaB[2] = 19627;
 			
-			miErrorCode = 0;
+			miErrorCode = ErrorMessage.ERROR_OK;
 		}
 
 		/// ------------------------------------------------------------------------

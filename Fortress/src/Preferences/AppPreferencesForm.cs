@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+using Fortress.tools;
+
 namespace Fortress.Preferences
 {
 	/// <summary>
@@ -514,19 +516,19 @@ namespace Fortress.Preferences
 		}
 		private void ChangePasswordBtnClick(object sender, EventArgs e)
 		{
-			string stNewPass = getPasswordKey(0);
+			string stNewPass = getPasswordKey(Options.PASSWORD_DIALOG_TYPE);
 			if (stNewPass != null)
 				AppPwdTextBox.Text = stNewPass;
 		}
 		private void ChangeLocalKeyBtnClick(object sender, EventArgs e)
 		{
-			string stNewKey = getPasswordKey(1);
+			string stNewKey = getPasswordKey(Options.LOCAL_KEY_DIALOG_TYPE);
 			if (stNewKey != null)
 				LocalKeyTextBox.Text = stNewKey;
 		}
 		private void ChangeRemKeyBtnClick(object sender, EventArgs e)
 		{
-			string stNewKey = getPasswordKey(2);
+			string stNewKey = getPasswordKey(Options.REMOTE_KEY_DIALOG_TYPE);
 			if (stNewKey != null)
 				RemoteKeyTextBox.Text = stNewKey;
 		}

@@ -123,7 +123,7 @@ namespace Fortress.Preferences
 						stPwd = xStrEneryptor.decryptString(stPwd);
 						// The encryptor reports failure through its error code, not an exception.
 						// A nonzero code shows the error and yields null rather than partial text.
-						if (xStrEneryptor.getErrorCode() != 0){
+						if (xStrEneryptor.getErrorCode() != ErrorMessage.ERROR_OK){
 							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEneryptor.getErrorCode()));
 							stPwd = null;
 						}
@@ -144,7 +144,7 @@ namespace Fortress.Preferences
 					if (stPwd.Length > 0 ){
 						StringEncryption xStrEneryptor = new StringEncryption();
 						stPwd = xStrEneryptor.decryptString(stPwd);
-						if (xStrEneryptor.getErrorCode() != 0){
+						if (xStrEneryptor.getErrorCode() != ErrorMessage.ERROR_OK){
 							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEneryptor.getErrorCode()));
 							stPwd = null;
 						}
@@ -165,7 +165,7 @@ namespace Fortress.Preferences
 					if (stPwd.Length > 0 ){
 						StringEncryption xStrEneryptor = new StringEncryption();
 						stPwd = xStrEneryptor.decryptString(stPwd);
-						if (xStrEneryptor.getErrorCode() != 0){
+						if (xStrEneryptor.getErrorCode() != ErrorMessage.ERROR_OK){
 							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEneryptor.getErrorCode()));
 							stPwd = null;
 						}
@@ -236,7 +236,7 @@ namespace Fortress.Preferences
 					string stEncrypted = xEncryptor.encryptString(stLclKey);
 					// This returns before assignment, so a failed encryption leaves the stored
 					// value unchanged.
-					if (xEncryptor.getErrorCode() != 0){
+					if (xEncryptor.getErrorCode() != ErrorMessage.ERROR_OK){
 						ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xEncryptor.getErrorCode()));
 						return;
 					}
@@ -252,7 +252,7 @@ namespace Fortress.Preferences
 				if (xAppElem != null){
 					StringEncryption xEncryptor = new StringEncryption();
 					string stEncrypted = xEncryptor.encryptString(stRemKey);
-					if (xEncryptor.getErrorCode() != 0){
+					if (xEncryptor.getErrorCode() != ErrorMessage.ERROR_OK){
 						ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xEncryptor.getErrorCode()));
 						return;
 					}
@@ -272,7 +272,7 @@ namespace Fortress.Preferences
 				if (xAppElem != null){
 					StringEncryption xEncryptor = new StringEncryption();
 					string stEncrypted = xEncryptor.encryptString(stPwd);
-					if (xEncryptor.getErrorCode() != 0){
+					if (xEncryptor.getErrorCode() != ErrorMessage.ERROR_OK){
 						ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xEncryptor.getErrorCode()));
 						return;
 					}

@@ -316,7 +316,7 @@ namespace Fortress.list {
 
 			// The result is 0 when the local key opens the file, 1 when the remote key opens it,
 			// and 2 when neither does or when any step throws.
-			int iRet = 2;
+			int iRet = Options.OTHER_ENCRYPTION;
 
 			String stLocalPassword = xPrefsModel.getKeyLocal();	
 			FileEncryption fe = null;
@@ -324,13 +324,13 @@ namespace Fortress.list {
 			try {
 				fe = new FileEncryption(stFileName, stLocalPassword, false, false, null);
 
-				fe.initialiseProcess(0);
+				fe.initialiseProcess(Encryption.DECRYPT);
 
 				// An empty or null local key never counts as a match, even if the check would
 				// pass.
 				if (stLocalPassword != null && stLocalPassword.Length > 0 && fe.isPasswordValid()) {
 					// local takes precedence if the password is the same
-					iRet = 0;
+					iRet = Options.LOCAL_ENCRYPTION;
 				} else {
 					String stRemotePassword = xPrefsModel.getKeyRemote();
 
@@ -338,11 +338,11 @@ namespace Fortress.list {
 					// remote key is tried, so the second check starts from the same state as the
 					// first.
 					fe.closeFileStreams();
-					fe.initialiseProcess(0);
+					fe.initialiseProcess(Encryption.DECRYPT);
 
 					fe.setPassword(stRemotePassword);
 					if (stRemotePassword != null && stRemotePassword.Length > 0 && fe.isPasswordValid()) {
-						iRet = 1;
+						iRet = Options.REMOTE_ENCRYPTION;
 					}
 				}
 				fe.closeFileStreams();
@@ -350,7 +350,7 @@ namespace Fortress.list {
 
 			} catch (Exception) {
 				fe.closeFileStreams();
-				iRet = 2;
+				iRet = Options.OTHER_ENCRYPTION;
 			}
 
 			return iRet;
@@ -400,10 +400,10 @@ namespace Fortress.list {
 				int iEncryptType = getEncryptionType((String)xListViewItem.Tag, xPrefsModel);
 
 				switch (iEncryptType) {
-					case 0:
+					case Options.LOCAL_ENCRYPTION:
 						xListViewItem.BackColor = xPrefsModel.getBackgroundLocal();
 						break;
-					case 1:
+					case Options.REMOTE_ENCRYPTION:
 						xListViewItem.BackColor = xPrefsModel.getBackgroundRemote();
 						break;
 					default:

@@ -5,6 +5,7 @@ using System.Drawing;
 
 
 using Fortress.Preferences;
+using Fortress.tools;
 
 namespace Fortress.security
 {
@@ -31,7 +32,7 @@ namespace Fortress.security
 		public SetPasswordForm(AppPreferencesModel xPrefsModel)
 		{
 			mxPrefsModel = xPrefsModel;
-			miType = 0; // default case, setting the password to the output file
+			miType = Options.PASSWORD_DIALOG_TYPE; // default case, setting the password to the output file
 			InitializeComponent();
 		}
 
@@ -97,13 +98,13 @@ namespace Fortress.security
 						
 				switch (miType)
 				{
-					case 0:
+					case Options.PASSWORD_DIALOG_TYPE:
 						this.Text = "Passwords fail to match";
 						break;
-					case 1:
+					case Options.LOCAL_KEY_DIALOG_TYPE:
 						this.Text = "Keys fail to match";
 						break;
-					case 2:
+					case Options.REMOTE_KEY_DIALOG_TYPE:
 						this.Text = "Keys fail to match";
 						break;
 					default:
@@ -117,13 +118,13 @@ namespace Fortress.security
 
 				switch (miType)
 				{
-					case 0:
+					case Options.PASSWORD_DIALOG_TYPE:
 						this.Text = "No password set";
 						break;
-					case 1:
+					case Options.LOCAL_KEY_DIALOG_TYPE:
 						this.Text = "No local key set";
 						break;
-					case 2:
+					case Options.REMOTE_KEY_DIALOG_TYPE:
 						this.Text = "No public key set";
 						break;
 					default:
@@ -248,17 +249,17 @@ namespace Fortress.security
 			// labels and title depend on what is being set
 			switch (miType)
 			{
-				case 0:
+				case Options.PASSWORD_DIALOG_TYPE:
 					this.EnterPasswordLbl.Text = "Enter Password";
 					this.ConfirmPasswordLbl.Text = "Confirm Password";
 					this.Text = "Set Application Password";
 					break;
-				case 1:
+				case Options.LOCAL_KEY_DIALOG_TYPE:
 					this.EnterPasswordLbl.Text = "Enter Local Key";
 					this.ConfirmPasswordLbl.Text = "Confirm Local Key";
 					this.Text = "Set Local Key";
 					break;
-				case 2:
+				case Options.REMOTE_KEY_DIALOG_TYPE:
 					this.EnterPasswordLbl.Text = "Enter Public Key";
 					this.ConfirmPasswordLbl.Text = "Confirm Public Key";
 					this.Text = "Set Public Key";

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Fortress.Preferences;
+using Fortress.tools;
 
 namespace Fortress.startup
 {
@@ -50,7 +51,7 @@ namespace Fortress.startup
             // With no stored password, the dialog starts on the password panel (index 0).
             if (passwordInPrefs == null || passwordInPrefs.Length == 0)
             {
-                miStartPanel = 0;
+                miStartPanel = Options.APPLICATION_PASSWORD_PANEL;
             }
         }
     }

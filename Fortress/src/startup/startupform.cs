@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
+using Fortress.tools;
+
 namespace Fortress.startup
 {
     /// <summary>
@@ -102,13 +104,13 @@ namespace Fortress.startup
             // Any index outside 0..2 falls back to the password panel.
             switch (miVisiblePanel)
             {
-                case 0:
+                case Options.APPLICATION_PASSWORD_PANEL:
                     hb1 = true;
                     break;
-                case 1:
+                case Options.LOCAL_KEY_PANEL:
                     hb2 = true;
                     break;
-                case 2:
+                case Options.PUBLIC_KEY_PANEL:
                     hb3 = true;
                     break;
                 default:
@@ -161,7 +163,7 @@ namespace Fortress.startup
         {
             // Leaving the password panel requires the password check to pass. Otherwise the dialog
             // stays on panel 0.
-            if (miVisiblePanel == 0)
+            if (miVisiblePanel == Options.APPLICATION_PASSWORD_PANEL)
             {
                 if (!panel1.checkPwd())
                 {
@@ -169,7 +171,7 @@ namespace Fortress.startup
                 }
             }
             // Keeps the index at most 2, the last panel.
-            if (miVisiblePanel < 2)
+            if (miVisiblePanel < Options.MAX_STARTUP_PANEL_NUM)
             {
                 miVisiblePanel++;
                 displayPanel();

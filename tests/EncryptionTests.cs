@@ -170,7 +170,7 @@ namespace Fortress.Tests
         public void FullEditionOpensAnEncryptedFileAndKeepsTheChangesEncrypted()
         {
             MainForm main = StartIn("enc", Options.FULL_VERSION, () => Ui.Encrypted(Ui.Desktop("enc", "p.txt"), "text", "pkey"));
-            ArrayList openThreads = (ArrayList)typeof(MainForm).GetField("mxTreadArrayList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+            ArrayList openThreads = (ArrayList)typeof(MainForm).GetField("mxThreadArrayList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
             string path = Environment.GetEnvironmentVariable("PATH");
 
             Environment.SetEnvironmentVariable("FORTRESS_EDIT", "+edited");

@@ -23,18 +23,18 @@ namespace Fortress.Tests
                 Ui.Click<startupform>("Next"),
                 Ui.Click<startupform>("OK", form =>
                 {
-                    onPasswordStep.Add(Ui.Find<Panel1>(form).Visible);
-                    Ui.Boxes(Ui.Find<Panel1>(form))[0].Text = "secret";
-                    Ui.Boxes(Ui.Find<Panel1>(form))[1].Text = "other";
+                    onPasswordStep.Add(Ui.Find<PasswordPanel>(form).Visible);
+                    Ui.Boxes(Ui.Find<PasswordPanel>(form))[0].Text = "secret";
+                    Ui.Boxes(Ui.Find<PasswordPanel>(form))[1].Text = "other";
                 }),
                 Ui.Click<startupform>("Next", form =>
                 {
-                    onPasswordStep.Add(Ui.Find<Panel1>(form).Visible);
-                    confirmBox = Ui.Boxes(Ui.Find<Panel1>(form))[1].BackColor;
-                    Ui.Boxes(Ui.Find<Panel1>(form))[1].Text = "secret";
+                    onPasswordStep.Add(Ui.Find<PasswordPanel>(form).Visible);
+                    confirmBox = Ui.Boxes(Ui.Find<PasswordPanel>(form))[1].BackColor;
+                    Ui.Boxes(Ui.Find<PasswordPanel>(form))[1].Text = "secret";
                 }),
-                Ui.Click<startupform>("Next", form => Ui.Boxes(Ui.Find<Panel2>(form))[0].Text = "lkey"),
-                Ui.Click<startupform>("OK", form => Ui.Boxes(Ui.Find<Panel3>(form))[0].Text = "pkey"));
+                Ui.Click<startupform>("Next", form => Ui.Boxes(Ui.Find<LocalKeyPanel>(form))[0].Text = "lkey"),
+                Ui.Click<startupform>("OK", form => Ui.Boxes(Ui.Find<PublicKeyPanel>(form))[0].Text = "pkey"));
 
             MainForm main = new MainForm(Options.FULL_VERSION);
 
@@ -96,8 +96,8 @@ namespace Fortress.Tests
             Button next = Ui.Find<Button>(form, b => b.Text == "Next");
             Button back = Ui.Find<Button>(form, b => b.Text == "Back");
             form.Show();
-            Ui.Boxes(Ui.Find<Panel1>(form))[0].Text = "pwd";
-            Ui.Boxes(Ui.Find<Panel1>(form))[1].Text = "pwd";
+            Ui.Boxes(Ui.Find<PasswordPanel>(form))[0].Text = "pwd";
+            Ui.Boxes(Ui.Find<PasswordPanel>(form))[1].Text = "pwd";
             Assert.False(back.Enabled);
 
             for (int i = 0; i < 3; i++)
@@ -106,13 +106,13 @@ namespace Fortress.Tests
             }
 
             Assert.False(next.Enabled);
-            Assert.Equal(lastPanel == 2, Ui.Find<Panel3>(form).Visible);
-            Assert.Equal(lastPanel == 1, Ui.Find<Panel2>(form).Visible);
+            Assert.Equal(lastPanel == 2, Ui.Find<PublicKeyPanel>(form).Visible);
+            Assert.Equal(lastPanel == 1, Ui.Find<LocalKeyPanel>(form).Visible);
             for (int i = 0; i < 3; i++)
             {
                 back.PerformClick();
             }
-            Assert.True(Ui.Find<Panel1>(form).Visible);
+            Assert.True(Ui.Find<PasswordPanel>(form).Visible);
             Assert.False(back.Enabled);
             form.Dispose();
         }

@@ -178,10 +178,10 @@ namespace Fortress.Tests
         {
             return Click<startupform>("OK", form =>
             {
-                Boxes(Find<Panel1>(form))[0].Text = password;
-                Boxes(Find<Panel1>(form))[1].Text = password;
-                Boxes(Find<Panel2>(form))[0].Text = localKey;
-                Boxes(Find<Panel3>(form))[0].Text = publicKey;
+                Boxes(Find<PasswordPanel>(form))[0].Text = password;
+                Boxes(Find<PasswordPanel>(form))[1].Text = password;
+                Boxes(Find<LocalKeyPanel>(form))[0].Text = localKey;
+                Boxes(Find<PublicKeyPanel>(form))[0].Text = publicKey;
             });
         }
 

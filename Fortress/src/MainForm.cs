@@ -27,12 +27,12 @@ namespace Fortress
 		private const int LGE_ICON_VIEW_INDEX = 3;
 		private const int SML_ICON_VIEW_INDEX = 4;
 		private const int MAX_VIEW_BUTTONS = 5;
-		private ArrayList mxTreadArrayList = new ArrayList();
+		private ArrayList mxThreadArrayList = new ArrayList();
 		private AppOptions mxOptions;
 		private AppContextMenu RightClickMenu;
 		private AppPreferencesModel mxPrefsModel;
 		private IContainer components;
-		private IconListManager mxListIconMrg;
+		private IconListManager mxListIconMgr;
 		private ExtensionListManager mxExtListMgr = new ExtensionListManager();
 		private AppButtonGroup viewButtonGroup = new AppButtonGroup(MAX_VIEW_BUTTONS);
 		private ArrayList mxaWatchers = new ArrayList();
@@ -206,7 +206,7 @@ namespace Fortress
             this.localKeyToolButton = new System.Windows.Forms.ToolStripButton();
             this.publicKeyToolButton = new System.Windows.Forms.ToolStripButton();
             this.newKeyToolButton = new System.Windows.Forms.ToolStripButton();
-            this.toolStripButton2 = new System.Windows.Forms.ToolStripButton();
+            this.decryptToolButton = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.ViewSplitButton = new System.Windows.Forms.ToolStripSplitButton();
             this.tileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -381,7 +381,7 @@ namespace Fortress
             this.localKeyToolButton,
             this.publicKeyToolButton,
             this.newKeyToolButton,
-            this.toolStripButton2,
+            this.decryptToolButton,
             this.toolStripSeparator2,
             this.ViewSplitButton});
             this.toolStrip1.Location = new System.Drawing.Point(0, 24);
@@ -423,16 +423,16 @@ namespace Fortress
             this.newKeyToolButton.ToolTipText = "Encrypt currently selected files using a newly entered key";
             this.newKeyToolButton.Click += new System.EventHandler(this.newKeyEncryptToolButtonClick);
             // 
-            // toolStripButton2
+            // decryptToolButton
             // 
-            this.toolStripButton2.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButton2.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton2.Image")));
-            this.toolStripButton2.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton2.Name = "toolStripButton2";
-            this.toolStripButton2.Size = new System.Drawing.Size(23, 22);
-            this.toolStripButton2.Text = "decryptToolButton";
-            this.toolStripButton2.ToolTipText = "Decrypt currently selected files";
-            this.toolStripButton2.Click += new System.EventHandler(this.decryptToolButtonClick);
+            this.decryptToolButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+            this.decryptToolButton.Image = ((System.Drawing.Image)(resources.GetObject("decryptToolButton.Image")));
+            this.decryptToolButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.decryptToolButton.Name = "decryptToolButton";
+            this.decryptToolButton.Size = new System.Drawing.Size(23, 22);
+            this.decryptToolButton.Text = "decryptToolButton";
+            this.decryptToolButton.ToolTipText = "Decrypt currently selected files";
+            this.decryptToolButton.Click += new System.EventHandler(this.decryptToolButtonClick);
             // 
             // toolStripSeparator2
             // 
@@ -651,7 +651,7 @@ namespace Fortress
         private ToolStripMenuItem tileToolStripMenuItem;
         private ToolStripSplitButton ViewSplitButton;
         private ToolStripSeparator toolStripSeparator2;
-        private ToolStripButton toolStripButton2;
+        private ToolStripButton decryptToolButton;
         private ToolStripButton localKeyToolButton;
         private ToolStripButton publicKeyToolButton;
         private ToolStripButton newKeyToolButton;
@@ -697,12 +697,12 @@ namespace Fortress
 
 				if (xNode.GetType() == typeof(MyComputerTreeNode))
 				{
-					ListHelper.addDrivesToRightPane(ListHelper.getDrivesIn(xNode), listView1, mxListIconMrg, StatusProgressBar);
+					ListHelper.addDrivesToRightPane(ListHelper.getDrivesIn(xNode), listView1, mxListIconMgr, StatusProgressBar);
 				}
 				else
 				{
 					astFiles = ListHelper.getFilesIn(xNode);
-					ListHelper.addFilesToRightPane(astFiles, listView1, mxListIconMrg, mxExtListMgr, StatusProgressBar, mxPrefsModel);
+					ListHelper.addFilesToRightPane(astFiles, listView1, mxListIconMgr, mxExtListMgr, StatusProgressBar, mxPrefsModel);
 				}
 
 				string[] astFolders = new string[1];
@@ -781,7 +781,7 @@ namespace Fortress
 						TreeHelper.addChildNodes(xNode);
 					}
 					iProgress++;
-					ProgressHelper.updateProgess(iProgress, StatusProgressBar);
+					ProgressHelper.updateProgress(iProgress, StatusProgressBar);
 				}
 			}
 			catch (Exception xError)
@@ -1017,7 +1017,7 @@ namespace Fortress
 						if (confirmPassword(fileEncryption))
 						{
 							// Each file gets its own thread. These threads are not added to
-							// mxTreadArrayList, so checkForRunningThreads does not see them.
+							// mxThreadArrayList, so checkForRunningThreads does not see them.
 							EncryptFileThread efThread = new EncryptFileThread(fileEncryption, 2);
 							Thread thread = new Thread(new ThreadStart(efThread.startThread));
 							thread.Start();
@@ -1127,14 +1127,14 @@ namespace Fortress
 			this.publicKeyToolButton.Enabled = bRemoteActive;
 			this.newKeyToolButton.Enabled = bNewActive;
 			
-			this.toolStripButton2.Enabled = mxOptions.mbDecrypt;
+			this.decryptToolButton.Enabled = mxOptions.mbDecrypt;
 			
 			ghostRightClickMenu();
 		}
 
 		private void setupIconListMgr() 
 		{
-			this.mxListIconMrg = new IconListManager(this.SmallImageList, this.LargeImageList);
+			this.mxListIconMgr = new IconListManager(this.SmallImageList, this.LargeImageList);
 		}
 
 		private void setupFSWatcher(FileSystemWatcher xWatcher)
@@ -1241,7 +1241,7 @@ namespace Fortress
 					{
 						string[] astFiles = new string[1];
 						astFiles[0] = stNewPath;
-						ListHelper.appendFilesToRightPane(astFiles, listView1, mxListIconMrg, mxExtListMgr, StatusProgressBar, mxPrefsModel);
+						ListHelper.appendFilesToRightPane(astFiles, listView1, mxListIconMgr, mxExtListMgr, StatusProgressBar, mxPrefsModel);
 					}
 
 					mxOptions.setOptions(listView1);
@@ -1268,7 +1268,7 @@ namespace Fortress
 
 			// In the free edition, ".enc" files are not opened; the demo form is shown instead.
 			// Other files open with their associated program. The open threads are kept in
-			// mxTreadArrayList so that exit can warn about them.
+			// mxThreadArrayList so that exit can warn about them.
 			for (int i = 0; i < astSelFiles.Length; i++)
 			{
 				if (Path.GetExtension(astSelFiles[i]).CompareTo(".enc") == 0)
@@ -1285,7 +1285,7 @@ namespace Fortress
 						EncryptFileOpen eOpen = new EncryptFileOpen(astSelFiles[i], true, mxPrefsModel.getKeyLocal(), mxPrefsModel.getKeyRemote());
 						Thread threadOpen = new Thread(new ThreadStart(eOpen.openFile));
 						threadOpen.Start();
-						mxTreadArrayList.Add(threadOpen);
+						mxThreadArrayList.Add(threadOpen);
 					}
 				}
 				else if (astSelFiles[i].Length > 0)
@@ -1358,7 +1358,7 @@ namespace Fortress
 		{
 			bool bException = true;
 			
-			foreach (Thread thread in mxTreadArrayList)
+			foreach (Thread thread in mxThreadArrayList)
 			{
 				if (thread.IsAlive)
 				{

@@ -154,7 +154,7 @@ namespace daldalin
 		{
 			byte bByteOut = 0x00;
 
-			int m_iSign = 0;	
+			int iSign = 0;	
 			long xByteIn = 0;
 			long xByteOut = 0;
 			long k5 = 0;
@@ -163,11 +163,11 @@ namespace daldalin
 
 			if (bFunction)
 			{
-				m_iSign = 1;
+				iSign = 1;
 			}
 			else
 			{
-				m_iSign = -1;
+				iSign = -1;
 			}
 
 			/* Generate the key for Charcter Calculation */
@@ -185,7 +185,7 @@ namespace daldalin
 			if (xByteIn >= 0)
 			{
 				k6 = k5 - ((long)xMaxByte * VBDoubleToInt(k5 / xMaxByte));
-				xByteIn = xByteIn + (m_iSign * k6);
+				xByteIn = xByteIn + (iSign * k6);
 				xByteIn = xByteIn - ((long)xMaxByte * VBDoubleToInt(xByteIn / xMaxByte));
 			}
 

@@ -406,8 +406,8 @@ namespace daldalin
 			if (iBytesRead > 0)
 			{
 				/* Use string decryption routine for decrypting extension */
-				StringEncryption xOSEncEncrypt = new StringEncryption();
-				mstExtension = xOSEncEncrypt.decryptBytes(xaExtBytes);
+				StringEncryption xStrEncryptor = new StringEncryption();
+				mstExtension = xStrEncryptor.decryptBytes(xaExtBytes);
 
 				if ((mstExtension != null) && (mstExtension.Length == MAX_EXTENSION_WIDTH))
 				{
@@ -441,8 +441,8 @@ namespace daldalin
 
 			if (iBytesRead > 0)
 			{
-				StringEncryption xOSEncEncrypt = new StringEncryption();
-				string stDecPass = xOSEncEncrypt.decryptBytes(xaPassBytes);
+				StringEncryption xStrEncryptor = new StringEncryption();
+				string stDecPass = xStrEncryptor.decryptBytes(xaPassBytes);
 
 				if ((stDecPass != null) && (stDecPass.Length == MAX_PASSWORD_LENGTH))
 				{
@@ -485,8 +485,8 @@ namespace daldalin
 
 			if ((mstExtension != null) && (mstExtension.Length == MAX_EXTENSION_WIDTH))
 			{
-				StringEncryption xOSEncEncrypt = new StringEncryption();
-				byte[] xaByteExt = xOSEncEncrypt.encryptStringToBytes(mstExtension);
+				StringEncryption xStrEncryptor = new StringEncryption();
+				byte[] xaByteExt = xStrEncryptor.encryptStringToBytes(mstExtension);
 
 				if ((xaByteExt != null) && (xaByteExt.Length == mstExtension.Length))
 				{
@@ -523,8 +523,8 @@ namespace daldalin
 				stPwd = stPwd.PadRight(MAX_PASSWORD_LENGTH);
 
 				/* Use string encryption routine for encrypting password */
-				StringEncryption xOSEncEncrypt = new StringEncryption();
-				byte[] xaEncPass = xOSEncEncrypt.encryptStringToBytes(stPwd);
+				StringEncryption xStrEncryptor = new StringEncryption();
+				byte[] xaEncPass = xStrEncryptor.encryptStringToBytes(stPwd);
 
 				if ((xaEncPass != null) && (xaEncPass.Length == stPwd.Length))
 				{
@@ -557,7 +557,7 @@ namespace daldalin
 		{
 			string stOutFile = null;
 			string stNewExt = "";
-			int iCitation;
+			int iCopyNumber;
 			string stNewOutFile;
 
 			if ((stInFile != null) && (stInFile.Length > 0))
@@ -576,14 +576,14 @@ namespace daldalin
 			}
 
 			/* Is the file already there? */
-			iCitation = 2;
+			iCopyNumber = 2;
 			stNewOutFile = stOutFile;
 			while (File.Exists(stOutFile))
 			{
 				stOutFile = Path.GetDirectoryName(stNewOutFile) + "\\" +
 							Path.GetFileNameWithoutExtension(stNewOutFile) +
-							"(" + iCitation + ")" + Path.GetExtension(stNewOutFile);
-				iCitation++;
+							"(" + iCopyNumber + ")" + Path.GetExtension(stNewOutFile);
+				iCopyNumber++;
 			}
 
 			return stOutFile;

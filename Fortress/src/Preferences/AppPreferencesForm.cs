@@ -81,7 +81,7 @@ namespace Fortress.Preferences
 		}
 		/// <summary>
 		/// Cancel writes nothing here, but a colour chosen earlier has already been saved by
-		/// Label2Click.
+		/// ColourLabelClick.
 		/// </summary>
 		private void CancelButtonClick(object sender, EventArgs e)
 		{
@@ -289,7 +289,7 @@ namespace Fortress.Preferences
 			this.OtherColourLbl.Name = "OtherColourLbl";
 			this.OtherColourLbl.Size = new System.Drawing.Size(100, 23);
 			this.OtherColourLbl.TabIndex = 7;
-			this.OtherColourLbl.Click += new System.EventHandler(this.Label2Click);
+			this.OtherColourLbl.Click += new System.EventHandler(this.ColourLabelClick);
 			// 
 			// RemoteColourLbl
 			// 
@@ -299,7 +299,7 @@ namespace Fortress.Preferences
 			this.RemoteColourLbl.Name = "RemoteColourLbl";
 			this.RemoteColourLbl.Size = new System.Drawing.Size(100, 23);
 			this.RemoteColourLbl.TabIndex = 6;
-			this.RemoteColourLbl.Click += new System.EventHandler(this.Label2Click);
+			this.RemoteColourLbl.Click += new System.EventHandler(this.ColourLabelClick);
 			// 
 			// label4
 			// 
@@ -331,7 +331,7 @@ namespace Fortress.Preferences
 			this.LocalColourLbl.Name = "LocalColourLbl";
 			this.LocalColourLbl.Size = new System.Drawing.Size(100, 23);
 			this.LocalColourLbl.TabIndex = 3;
-			this.LocalColourLbl.Click += new System.EventHandler(this.Label2Click);
+			this.LocalColourLbl.Click += new System.EventHandler(this.ColourLabelClick);
 			// 
 			// tabSecurity
 			// 
@@ -498,7 +498,7 @@ namespace Fortress.Preferences
 		/// accepted colour is saved immediately, so Cancel does not undo it. The other fields
 		/// wait for OK.
 		/// </summary>
-		private void Label2Click(object sender, EventArgs e)
+		private void ColourLabelClick(object sender, EventArgs e)
 		{
 			DialogResult dlgRet = colorDialog1.ShowDialog();
 			if ( dlgRet == DialogResult.OK )

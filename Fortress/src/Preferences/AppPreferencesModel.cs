@@ -119,12 +119,12 @@ namespace Fortress.Preferences
 				if (xAppElem != null){
 					stPwd = xAppElem.AppElement.LocalKey;
 					if (stPwd.Length > 0 ){
-						StringEncryption xStrEneryptor = new StringEncryption();
-						stPwd = xStrEneryptor.decryptString(stPwd);
+						StringEncryption xStrEncryptor = new StringEncryption();
+						stPwd = xStrEncryptor.decryptString(stPwd);
 						// The encryptor reports failure through its error code, not an exception.
 						// A nonzero code shows the error and yields null rather than partial text.
-						if (xStrEneryptor.getErrorCode() != ErrorMessage.ERROR_OK){
-							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEneryptor.getErrorCode()));
+						if (xStrEncryptor.getErrorCode() != ErrorMessage.ERROR_OK){
+							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEncryptor.getErrorCode()));
 							stPwd = null;
 						}
 					}
@@ -142,10 +142,10 @@ namespace Fortress.Preferences
 				if (xAppElem != null){
 					stPwd = xAppElem.AppElement.RemoteKey;
 					if (stPwd.Length > 0 ){
-						StringEncryption xStrEneryptor = new StringEncryption();
-						stPwd = xStrEneryptor.decryptString(stPwd);
-						if (xStrEneryptor.getErrorCode() != ErrorMessage.ERROR_OK){
-							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEneryptor.getErrorCode()));
+						StringEncryption xStrEncryptor = new StringEncryption();
+						stPwd = xStrEncryptor.decryptString(stPwd);
+						if (xStrEncryptor.getErrorCode() != ErrorMessage.ERROR_OK){
+							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEncryptor.getErrorCode()));
 							stPwd = null;
 						}
 					 }
@@ -163,10 +163,10 @@ namespace Fortress.Preferences
 				if (xAppElem != null){
 					stPwd = xAppElem.AppElement.Password;
 					if (stPwd.Length > 0 ){
-						StringEncryption xStrEneryptor = new StringEncryption();
-						stPwd = xStrEneryptor.decryptString(stPwd);
-						if (xStrEneryptor.getErrorCode() != ErrorMessage.ERROR_OK){
-							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEneryptor.getErrorCode()));
+						StringEncryption xStrEncryptor = new StringEncryption();
+						stPwd = xStrEncryptor.decryptString(stPwd);
+						if (xStrEncryptor.getErrorCode() != ErrorMessage.ERROR_OK){
+							ErrorHandler.ShowError(ErrorMessage.getErrorMessage(xStrEncryptor.getErrorCode()));
 							stPwd = null;
 						}
 					 }

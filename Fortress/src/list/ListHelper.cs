@@ -27,14 +27,14 @@ namespace Fortress.list {
 		 * Clear the right panel of any drives or files before
 		 * adding the new drives list.
 		 */
-		public static void addDrivesToRightPane(DriveInfo[] xDrives, ListView xListView, IconListManager xListIconMrg, ToolStripProgressBar xProgressBar) {
+		public static void addDrivesToRightPane(DriveInfo[] xDrives, ListView xListView, IconListManager xListIconMgr, ToolStripProgressBar xProgressBar) {
 
 			// The view and the icon lists are cleared together so that image indexes from earlier
 			// contents are not reused.
 			xListView.Items.Clear();
-			xListIconMrg.ClearLists();
+			xListIconMgr.ClearLists();
 
-			appendDrivesToRightPane(xDrives, xListView, xListIconMrg, xProgressBar);
+			appendDrivesToRightPane(xDrives, xListView, xListIconMgr, xProgressBar);
 		}
 
 
@@ -42,19 +42,19 @@ namespace Fortress.list {
 		 * Clear the right panel of any drives or files before
 		 * adding the new file list.
 		 */
-		public static void addFilesToRightPane(String[] staFiles, ListView xListView, IconListManager xListIconMrg, ExtensionListManager xExtListMgr, ToolStripProgressBar xProgressBar, AppPreferencesModel xPrefsModel) {
+		public static void addFilesToRightPane(String[] staFiles, ListView xListView, IconListManager xListIconMgr, ExtensionListManager xExtListMgr, ToolStripProgressBar xProgressBar, AppPreferencesModel xPrefsModel) {
 			
 			xListView.Items.Clear();
-			xListIconMrg.ClearLists();
+			xListIconMgr.ClearLists();
 				
-			appendFilesToRightPane(staFiles, xListView, xListIconMrg, xExtListMgr, xProgressBar, xPrefsModel);
+			appendFilesToRightPane(staFiles, xListView, xListIconMgr, xExtListMgr, xProgressBar, xPrefsModel);
 		}
 
 
 		/**
 		 * Add the array of drives to the right panel view
 		 */
-		public static void appendDrivesToRightPane(DriveInfo[] xDrives, ListView xListView, IconListManager xListIconMrg, ToolStripProgressBar xProgressBar) {
+		public static void appendDrivesToRightPane(DriveInfo[] xDrives, ListView xListView, IconListManager xListIconMgr, ToolStripProgressBar xProgressBar) {
 
 			int length = xDrives.Length;
 			ListViewItem[] drvItemList = null;
@@ -70,7 +70,7 @@ namespace Fortress.list {
 
 					drvItem = new ListViewItem();
 
-					int index = xListIconMrg.AddDriveIcon(drive);
+					int index = xListIconMgr.AddDriveIcon(drive);
 					drvItem.Text = drive.Name;
 					drvItem.Tag = drive.Name;
 
@@ -106,7 +106,7 @@ namespace Fortress.list {
 		/**
 		 * Take passed array of filenames and apply icons to the right panel view
 		 */
-		public static void appendFilesToRightPane(String[] staFiles, ListView xListView, IconListManager xListIconMrg, ExtensionListManager xExtListMgr, ToolStripProgressBar xProgressBar, AppPreferencesModel xPrefsModel) {
+		public static void appendFilesToRightPane(String[] staFiles, ListView xListView, IconListManager xListIconMgr, ExtensionListManager xExtListMgr, ToolStripProgressBar xProgressBar, AppPreferencesModel xPrefsModel) {
 
 			int progress = 1;
 			String stFileType = "";
@@ -130,7 +130,7 @@ namespace Fortress.list {
 						stFileSize = "";
 						stLastMod = "";
 
-						int index = xListIconMrg.AddFileIcon(fileName);
+						int index = xListIconMgr.AddFileIcon(fileName);
 						fileItem = new ListViewItem();
 						fileItem.ImageIndex = index;
 						fileItem.Text = fileName.Substring(fileName.LastIndexOf(Path.DirectorySeparatorChar) + 1);
@@ -173,7 +173,7 @@ namespace Fortress.list {
 						fileItemAList.Add(fileItem);
 						// Progress counts only non-null names, so null entries leave the bar short
 						// of its maximum until completeProgress is called.
-						ProgressHelper.updateProgess(progress, xProgressBar);
+						ProgressHelper.updateProgress(progress, xProgressBar);
 						progress++;
 					}
 				}

@@ -41,12 +41,12 @@ namespace Fortress.startup
     /// <summary>
     /// Panel 0: the application password and its confirmation.
     /// </summary>
-    public class Panel1 : StartupPanel
+    public class PasswordPanel : StartupPanel
     {
         private TextBox PasswordTextBox;
         private TextBox ConfirmPasswordTextBox;
 
-        public Panel1() : base("Welcome to Fortress. Choose the password that will be asked for each time the application starts.")
+        public PasswordPanel() : base("Welcome to Fortress. Choose the password that will be asked for each time the application starts.")
         {
             PasswordTextBox = addTextBox("Enter Password", 60);
             ConfirmPasswordTextBox = addTextBox("Confirm Password", 95);
@@ -87,11 +87,11 @@ namespace Fortress.startup
     /// <summary>
     /// Panel 1: the local key.
     /// </summary>
-    public class Panel2 : StartupPanel
+    public class LocalKeyPanel : StartupPanel
     {
         private TextBox LocalKeyTextBox;
 
-        public Panel2() : base("Choose the local key, which encrypts the files that only you will open.")
+        public LocalKeyPanel() : base("Choose the local key, which encrypts the files that only you will open.")
         {
             LocalKeyTextBox = addTextBox("Local Key", 60);
         }
@@ -105,11 +105,11 @@ namespace Fortress.startup
     /// <summary>
     /// Panel 2: the public key.
     /// </summary>
-    public class Panel3 : StartupPanel
+    public class PublicKeyPanel : StartupPanel
     {
         private TextBox PublicKeyTextBox;
 
-        public Panel3() : base("Choose the public key, which encrypts the files that you share with others who hold it.")
+        public PublicKeyPanel() : base("Choose the public key, which encrypts the files that you share with others who hold it.")
         {
             PublicKeyTextBox = addTextBox("Public Key", 60);
         }

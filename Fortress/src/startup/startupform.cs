@@ -24,9 +24,9 @@ namespace Fortress.startup
         /// </summary>
         private int miStartPanel = -1;
         private int miAppType = 1;
-        private Panel1 panel1 = new Panel1();
-        private Panel2 panel2 = new Panel2();
-        private Panel3 panel3 = new Panel3();
+        private PasswordPanel passwordPanel = new PasswordPanel();
+        private LocalKeyPanel localKeyPanel = new LocalKeyPanel();
+        private PublicKeyPanel publicKeyPanel = new PublicKeyPanel();
         /// <summary>
         /// Constructor.
         /// </summary>
@@ -50,7 +50,7 @@ namespace Fortress.startup
         /// <returns></returns>
         public bool checkPwd()
         {
-            return panel1.checkPwd();
+            return passwordPanel.checkPwd();
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Fortress.startup
         /// <returns></returns>
         public string getPassword()
         {
-            return panel1.getAppPwd();
+            return passwordPanel.getAppPwd();
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Fortress.startup
         /// <returns></returns>
         public string getKeyLocal()
         {
-            return panel2.getLocalKey();
+            return localKeyPanel.getLocalKey();
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Fortress.startup
         /// <returns></returns>
         public string getKeyPublic()
         {
-            return panel3.getPublicKey();
+            return publicKeyPanel.getPublicKey();
         }
 
         /// <summary>
@@ -85,12 +85,12 @@ namespace Fortress.startup
         /// </summary>
         private void addPanels()
         {
-            Controls.Add(panel1);
-            Controls.Add(panel2);
-            Controls.Add(panel3);
-            panel1.Visible = false;
-            panel2.Visible = false;
-            panel3.Visible = false;
+            Controls.Add(passwordPanel);
+            Controls.Add(localKeyPanel);
+            Controls.Add(publicKeyPanel);
+            passwordPanel.Visible = false;
+            localKeyPanel.Visible = false;
+            publicKeyPanel.Visible = false;
         }
 
         /// <summary>
@@ -117,9 +117,9 @@ namespace Fortress.startup
                     hb1 = true;
                     break;
             }
-            panel1.Visible = hb1;
-            panel2.Visible = hb2;
-            panel3.Visible = hb3;
+            passwordPanel.Visible = hb1;
+            localKeyPanel.Visible = hb2;
+            publicKeyPanel.Visible = hb3;
         }
 
         private void ghostButtons()
@@ -165,7 +165,7 @@ namespace Fortress.startup
             // stays on panel 0.
             if (miVisiblePanel == Options.APPLICATION_PASSWORD_PANEL)
             {
-                if (!panel1.checkPwd())
+                if (!passwordPanel.checkPwd())
                 {
                     return;
                 }

@@ -17,7 +17,7 @@ namespace Fortress.tools
         /// <summary>
         /// A value outside the bar's range is ignored.
         /// </summary>
-        public static void updateProgess(int iValue, ToolStripProgressBar xProgressBar)
+        public static void updateProgress(int iValue, ToolStripProgressBar xProgressBar)
         {
             if (iValue >= xProgressBar.Minimum && iValue <= xProgressBar.Maximum)
             {

@@ -76,9 +76,6 @@ namespace daldalin
 
 			if (stValue != null && stValue.Length > 0)
 			{
-				staByte = stValue.ToCharArray();
-				xaByte = new byte[staByte.Length];
-
 				for (int iIndex = 0; iIndex < staByte.Length; iIndex++)
 				{
 					xaByte[iIndex] = (byte)staByte[iIndex];
@@ -97,11 +94,7 @@ namespace daldalin
 		/// ------------------------------------------------------------------------
 		protected byte decrypt(byte xByte)
 		{
-			byte xByteOut = 0x00;
-
-			xByteOut = processByte(xByte, false);
-
-			return xByteOut;
+			return processByte(xByte, false);
 		}
 
 		/// ------------------------------------------------------------------------
@@ -113,11 +106,7 @@ namespace daldalin
 		/// ------------------------------------------------------------------------
 		protected byte encrypt(byte xByte)
 		{
-			byte xByteOut = 0x00;
-
-			xByteOut = processByte(xByte, true);
-
-			return xByteOut;
+			return processByte(xByte, true);
 		}
 
 		/// ------------------------------------------------------------------------
@@ -152,14 +141,10 @@ namespace daldalin
 		/// ------------------------------------------------------------------------
 		private byte processByte(byte xByte, bool bFunction)
 		{
-			byte bByteOut = 0x00;
-
 			int iSign = 0;	
 			long xByteIn = 0;
-			long xByteOut = 0;
 			long k5 = 0;
 			long k6 = 0;
-			double xMaxByte = MAX_BYTE_VAL;
 
 			if (bFunction)
 			{
@@ -179,21 +164,16 @@ namespace daldalin
 				k5 = k5 + mlaP[i];
 			}
 
-			xByteIn = (sbyte)xByte;
-			xByteIn = xByteIn & 0xff;
+			xByteIn = xByte;
 
 			if (xByteIn >= 0)
 			{
-				k6 = k5 - ((long)xMaxByte * VBDoubleToInt(k5 / xMaxByte));
+				k6 = k5 - ((long)MAX_BYTE_VAL * VBDoubleToInt(k5 / MAX_BYTE_VAL));
 				xByteIn = xByteIn + (iSign * k6);
-				xByteIn = xByteIn - ((long)xMaxByte * VBDoubleToInt(xByteIn / xMaxByte));
+				xByteIn = xByteIn - ((long)MAX_BYTE_VAL * VBDoubleToInt(xByteIn / MAX_BYTE_VAL));
 			}
 
-			xByteIn = xByteIn & 0xff;
-			xByteOut = xByteIn;
-			bByteOut = (byte)xByteOut;
-
-			return bByteOut;
+			return (byte)(xByteIn & 0xff);
 		}
 
 		/// ------------------------------------------------------------------------

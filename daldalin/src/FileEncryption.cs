@@ -266,8 +266,6 @@ namespace daldalin
 		/// ------------------------------------------------------------------------
 		private bool initialiseEncryptProcess()
 		{
-			Boolean bStatus = true;
-
 			/* Reset password, extension, etc. */
 			reset();
 
@@ -287,9 +285,7 @@ namespace daldalin
 			mstExtension = mstExtension.PadRight(MAX_EXTENSION_WIDTH);
 
 			/* Handoff command to file encryption routine */
-			bStatus = openFileStreams(mstFileName, mstTempFileName, ENCRYPT);
-
-			return bStatus;
+			return openFileStreams(mstFileName, mstTempFileName, ENCRYPT);
 		}
 
 		/// ------------------------------------------------------------------------
@@ -300,11 +296,7 @@ namespace daldalin
 		/// ------------------------------------------------------------------------
 		public bool isPasswordValid()
 		{
-			Boolean bStatus = false;
-
-			bStatus = processPassword(DECRYPT, mstPwd);
-
-			return bStatus;
+			return processPassword(DECRYPT, mstPwd);
 		}
 
 		/// ------------------------------------------------------------------------
@@ -446,12 +438,10 @@ namespace daldalin
 
 				if ((stDecPass != null) && (stDecPass.Length == MAX_PASSWORD_LENGTH))
 				{
-					char[] staParse = new char[1];
-					staParse[0] = ' ';
-					stDecPass = stDecPass.TrimEnd(staParse);
+					stDecPass = stDecPass.TrimEnd(' ');
 
 					/* Check with password provided */
-					if (stDecPass.CompareTo(stPwd?.TrimEnd(staParse)) == 0)
+					if (stDecPass.CompareTo(stPwd?.TrimEnd(' ')) == 0)
 					{
 						bStatus = true;
 					}

@@ -58,7 +58,6 @@ namespace Fortress.Preferences
 				}
 			}catch(ConfigurationErrorsException xExcMsg)
 			{
-				System.Collections.ICollection xAssigned = xExcMsg.Errors;
 				// Errors are shown but not rethrown, so the model stays usable; getters then fall
 				// back to their defaults if the section never got created.
 				MessageBox.Show(xExcMsg.Message + xExcMsg.StackTrace, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);

@@ -16,7 +16,7 @@ namespace Fortress.Preferences
 		public AppConfigElement AppElement
 		{
     		get { return (AppConfigElement) this["appElement"];}
-    		set { this["appElement"] = (AppConfigElement) value;}
+    		set { this["appElement"] = value;}
 		}
 	}
 }

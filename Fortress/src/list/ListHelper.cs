@@ -361,16 +361,7 @@ namespace Fortress.list {
 		 */
 		private static Color getInverseColour(Color baseColor) {
 
-			int iR = (int)baseColor.R;
-			int iG = (int)baseColor.G;
-			int iB = (int)baseColor.B;
-			int iA = (int)baseColor.A;
-
-			int iIR = invertColour(iR);
-			int iIG = invertColour(iG);
-			int iIB = invertColour(iB);
-
-			return System.Drawing.Color.FromArgb(iA, iIR, iIG, iIB);
+			return Color.FromArgb(baseColor.A, invertColour(baseColor.R), invertColour(baseColor.G), invertColour(baseColor.B));
 		}
 
 		/**

@@ -72,7 +72,7 @@ namespace Fortress.splashscreen
                 {
                     // Saved as a string value, and any existing value with the same name is
                     // overwritten.
-                    appKey.SetValue(key, (object)stringValue);
+                    appKey.SetValue(key, stringValue);
                     appKey.Close();
                 }
             }

@@ -46,8 +46,6 @@ namespace Fortress.startup
         private void determineStartPanel()
         {
             string passwordInPrefs = mxPrefsModel.getPassword();
-            string keyLocalInPrefs = mxPrefsModel.getKeyLocal();
-            string keyRemoteInPrefs = mxPrefsModel.getKeyRemote();
             // With no stored password, the dialog starts on the password panel (index 0).
             if (passwordInPrefs == null || passwordInPrefs.Length == 0)
             {

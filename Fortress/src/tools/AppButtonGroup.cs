@@ -74,7 +74,6 @@ namespace Fortress.tools
         /// </summary>
         public void checkPreviousItem(object sender,EventArgs e)
         {
-            int iTotalItems = mxItemList.Count;
             int iCheck = miIndex;
             iCheck--;
             if (iCheck < 0)

@@ -753,7 +753,7 @@ namespace Fortress
 				
 				if (e.Button == MouseButtons.Right && xListView.SelectedItems.Count > 0)
 				{
-					showRightClickMenu((Control) sender, e.Location);
+					showRightClickMenu(xListView, e.Location);
 				}
 			}
 			catch (Exception xError)
